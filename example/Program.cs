@@ -73,6 +73,7 @@ public static class Program
         background.title = new GameObject("Title").AddComponent<Image>();
         background.title.color = Color.clear;
         background.thanks = Label("Thanks", null);
+        background.thanks.color = Color.clear;
         background.blurredImgs = new List<Sprite> { new Sprite(), new Sprite() };
         background.unblurredImgs = new List<Sprite> { new Sprite(), new Sprite() };
 
@@ -86,7 +87,7 @@ public static class Program
     {
         var gem = new GameObject(name + " gem").AddComponent<Image>();
         gem.color = Color.clear;
-        Label(name + " count", gem.transform);
+        Label(name + " count", gem.transform).color = Color.clear;
         return gem;
     }
 
@@ -94,7 +95,6 @@ public static class Program
     {
         var label = new GameObject(name).AddComponent<Text>();
         label.transform.SetParent(parent);
-        label.color = Color.clear;
         return label;
     }
 }

@@ -136,7 +136,7 @@ namespace UnityEngine
         }
     }
 
-    public enum Space { World, Self }
+    public enum Space { Self }
 
     public class Transform : Component
     {
@@ -169,10 +169,10 @@ namespace UnityEngine
             rotation = r;
         }
 
+        // Along the object's own rotation.
         public void Translate(float x, float y, float z, Space relativeTo = Space.Self)
         {
-            var v = new Vector3(x, y, z);
-            position = position + (relativeTo == Space.Self ? rotation * v : v);
+            position = position + rotation * new Vector3(x, y, z);
         }
 
         internal override Component Clone(GameObject owner)
