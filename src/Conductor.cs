@@ -31,11 +31,10 @@ public class Conductor : MonoBehaviour
         // At 138 BPM one beat is about 0.435 s, so beat 64 falls near 27.8 s after the offset.
         onBeat = (float)BPM * (onSeconds / 60f);
 
-        // Only one Pump per frame with the current beat; skipped beats during a long frame are
-        // never sent.
-        if (this.onBeat >= 0f && Mathf.FloorToInt(onBeat) > lastBeat)
+        // Each beat is pumped once and in order, even when a long frame passes several.
+        while (this.onBeat >= 0f && Mathf.FloorToInt(onBeat) > lastBeat)
         {
-            lastBeat = Mathf.FloorToInt(onBeat);
+            lastBeat++;
             foreach (IBeatFeeler feeler in beatFeelers)
             {
                 feeler.Pump(lastBeat);

@@ -107,7 +107,12 @@ public class PlayerManager : MonoBehaviour, IBeatFeeler
         if(beat == 192 * 4 - 64) {
             waveEffect = false;
             totterEffect = false;
-            // Rotation is zeroed on stop so lanes do not freeze at whatever tilt they had.
+            // Rotation and height are reset on stop so lanes do not freeze at whatever tilt or wave
+            // offset they had.
+            j1.GetComponent<RectTransform>().anchoredPosition = new Vector3(-768, -256, 0);
+            j2.GetComponent<RectTransform>().anchoredPosition = new Vector3(-256, -256, 0);
+            j3.GetComponent<RectTransform>().anchoredPosition = new Vector3(256, -256, 0);
+            j4.GetComponent<RectTransform>().anchoredPosition = new Vector3(768, -256, 0);
             j1.GetComponent<RectTransform>().rotation = Quaternion.Euler(0, 0, 0);
             j2.GetComponent<RectTransform>().rotation = Quaternion.Euler(0, 0, 0);
             j3.GetComponent<RectTransform>().rotation = Quaternion.Euler(0, 0, 0);

@@ -28,25 +28,31 @@ public class ScoreKeeper : MonoBehaviour, IBeatFeeler
         gem1.GetComponentInChildren<Text>().text = "x" + perfects;
         gem2.GetComponentInChildren<Text>().text = "x" + almosts;
         gem3.GetComponentInChildren<Text>().text = "x" + misses;
-        // Gems fade in one after another, each taking about a second.
+        // Gems fade in one after another, each taking about a second and ending fully opaque.
         for(float i = 0; i < 1f; i += Time.deltaTime)
         {
             gem1.color = new Color(1,1,1,i);
             gem1.GetComponentInChildren<Text>().color = new Color(0.5f, 1f, 1f, i);
             yield return new WaitForEndOfFrame();
         }
+        gem1.color = Color.white;
+        gem1.GetComponentInChildren<Text>().color = new Color(0.5f, 1f, 1f, 1f);
         for(float i = 0; i < 1f; i += Time.deltaTime)
         {
             gem2.color = new Color(1,1,1,i);
             gem2.GetComponentInChildren<Text>().color = new Color(0.5f, 1f, 1f, i);
             yield return new WaitForEndOfFrame();
         }
+        gem2.color = Color.white;
+        gem2.GetComponentInChildren<Text>().color = new Color(0.5f, 1f, 1f, 1f);
         for(float i = 0; i < 1f; i += Time.deltaTime)
         {
             gem3.color = new Color(1,1,1,i);
             gem3.GetComponentInChildren<Text>().color = new Color(0.5f, 1f, 1f, i);
             yield return new WaitForEndOfFrame();
         }
+        gem3.color = Color.white;
+        gem3.GetComponentInChildren<Text>().color = new Color(0.5f, 1f, 1f, 1f);
     }
 
     IEnumerator FadeOut()

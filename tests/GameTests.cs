@@ -87,6 +87,11 @@ public class GameTests
         float y = note.transform.position.y;
         Engine.Frame();
         Assert.Equal(y - note.velocity, note.transform.position.y, 3);
+
+        // On a faster screen it still reaches its judger on its time, give or take two frames.
+        Application.targetFrameRate = 144;
+        while (conductor.onSeconds < chart[0].time / 1000f) Engine.Frame();
+        Assert.InRange(note.transform.localPosition.y, 84 - note.velocity, 84 + 2 * note.velocity);
         while (ScoreKeeper.main.misses == 0)
         {
             y = note.transform.position.y;
