@@ -27,29 +27,24 @@ public class NoteSpawner : MonoBehaviour
 
     void SpawnNote(NoteData n) {
         GameObject g = Instantiate(notePrefab);
-        Vector3 v = new Vector3();
         Quaternion q = new Quaternion();
         // Judger index must be 0 to 3; any other value leaves the note at the spawner's own parent
         // with a default rotation.
         switch (n.judger)
         {
             case 0:
-                v = PlayerManager.main.j1.transform.position;
                 q = PlayerManager.main.j1.transform.rotation;
                 g.transform.SetParent(PlayerManager.main.j1.transform);
                 break;
             case 1:
-                v = PlayerManager.main.j2.transform.position;
                 q = PlayerManager.main.j2.transform.rotation;
                 g.transform.SetParent(PlayerManager.main.j2.transform);
                 break;
             case 2:
-                v = PlayerManager.main.j3.transform.position;
                 q = PlayerManager.main.j3.transform.rotation;
                 g.transform.SetParent(PlayerManager.main.j3.transform);
                 break;
             case 3:
-                v = PlayerManager.main.j4.transform.position;
                 q = PlayerManager.main.j4.transform.rotation;
                 g.transform.SetParent(PlayerManager.main.j4.transform);
                 break;
@@ -60,8 +55,8 @@ public class NoteSpawner : MonoBehaviour
         // Local position is set after parenting so the offset is measured from the judger.
         g.transform.localPosition = new Vector3(0, vel + 84, 0);
         g.transform.rotation = q;
-        Note n2 = g.GetComponent<Note>();
-        n2.linkedData = n;
-        n2.velocity = noteVelocity;
+        Note note = g.GetComponent<Note>();
+        note.linkedData = n;
+        note.velocity = noteVelocity;
     }
 }
