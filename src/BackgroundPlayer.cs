@@ -92,7 +92,7 @@ public class BackgroundPlayer : MonoBehaviour, IBeatFeeler
     {
         for (float i = 0f; i < 1f; i += Time.deltaTime)
         {
-            this.thanks.color = new Color(1f, 1f, 1f, i / 1f);
+            this.thanks.color = new Color(1f, 1f, 1f, i);
             yield return new WaitForEndOfFrame();
         }
     }
@@ -101,7 +101,7 @@ public class BackgroundPlayer : MonoBehaviour, IBeatFeeler
     {
         for (float i = 0f; i < 1f; i += Time.deltaTime)
         {
-            this.thanks.color = new Color(1f, 1f, 1f, 1f - (i / 1f));
+            this.thanks.color = new Color(1f, 1f, 1f, 1f - i);
             yield return new WaitForEndOfFrame();
         }
 

@@ -29,7 +29,7 @@ public class Conductor : MonoBehaviour
     {
         onSeconds = music.time - AUDIO_OFFSET;
         // At 138 BPM one beat is about 0.435 s, so beat 64 falls near 27.8 s after the offset.
-        onBeat = (float)BPM * (onSeconds / 60f);
+        onBeat = BPM * (onSeconds / 60f);
 
         // Each beat is pumped once and in order, even when a long frame passes several.
         while (this.onBeat >= 0f && Mathf.FloorToInt(onBeat) > lastBeat)

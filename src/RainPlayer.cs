@@ -17,7 +17,7 @@ public class RainPlayer : MonoBehaviour, IBeatFeeler
             main.startColor.color.r,
             main.startColor.color.g,
             main.startColor.color.b,
-            Mathf.Clamp((Time.time) / 2f, 0, 1)
+            Mathf.Clamp(Time.time / 2f, 0, 1)
         );
     }
 
