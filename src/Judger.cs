@@ -18,14 +18,14 @@ public class Judger : MonoBehaviour
         StopAllCoroutines();
         StartCoroutine(Flash());
         // Earliest note first, so one press only ever clears the oldest note in range.
-        foreach(Note o in GetComponentsInChildren<Note>().OrderBy(o => o.linkedData.time))
+        foreach(Note note in GetComponentsInChildren<Note>().OrderBy(n => n.linkedData.time))
         {
-            float delta = Mathf.Abs(o.linkedData.time / 1000.0f - FindObjectOfType<Conductor>().onSeconds);
+            float delta = Mathf.Abs(note.linkedData.time / 1000.0f - FindObjectOfType<Conductor>().onSeconds);
             // Window is 0.25 s either side; within 0.1 s counts as perfect, else near. Example:
             // 0.15 s off gives a near hit.
-            if(delta < (0.25f))
+            if(delta < 0.25f)
             {
-                Destroy(o.gameObject);
+                Destroy(note.gameObject);
                 if(delta < 0.1) ScoreKeeper.main.perfects++;
                 else ScoreKeeper.main.almosts++;
                 break;
